@@ -51,7 +51,7 @@ namespace Obsalin
             MainContainer.Location = new global::System.Drawing.Point(0, 35);
             MainContainer.MinimumSize = new global::System.Drawing.Size(20, 20);
             MainContainer.Name = "\u0001";
-            MainContainer.Orientation = global::System.Windows.Forms.Orientation.Vertical;
+            MainContainer.Orientation = global::System.Windows.Forms.Orientation.Horizontal;
             MainContainer.Panel2.Controls.Add(Tab1);
             MainContainer.Size = new global::System.Drawing.Size(960, 615);
             MainContainer.SplitterDistance = 426;
