@@ -56,6 +56,7 @@ namespace Obsalin
             Session = new AppSession("FacebookGroupMember", "Facebook Group Member", cfg);
             GridResults = NewGrid(TabResult);
             GridLogs = NewGrid(TabLogs);
+            GridResults.Columns.Add(new DataGridViewImageColumn { DataPropertyName = "Picture", HeaderText = "Picture" });
             LimitResults.IntValue = Session.TargetLimit;
             RefreshList();
             BtnProses.Enabled = BtnAddList.Enabled = BtnRefreshList.Enabled = BtnActions.Enabled = true;
@@ -70,7 +71,7 @@ namespace Obsalin
         private static UIDataGridView NewGrid(TabPage tab)
         {
             var grid = new UIDataGridView { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, RowHeadersVisible = false,
-                AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells, AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells };
+                AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill };
             tab.Controls.Add(grid);
             return grid;
         }
