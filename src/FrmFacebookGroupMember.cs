@@ -8,7 +8,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using ClosedXML.Excel;
-using Newtonsoft.Json.Linq;
 using Sunny.UI;
 
 namespace Obsalin
@@ -129,7 +128,7 @@ namespace Obsalin
             BtnExportToExcel.Visible = false;
             Waiting.Visible = Progres.Visible = true;
             TimerWaiting.Start();
-            return Task.Run(() => Collect());
+            return Task.Run(Collect);
         }
 
         /// <summary>

@@ -69,8 +69,8 @@ namespace Facebook
             var request = context.Request;
             var parts = request.Url.AbsolutePath.Trim('/').Split('/');
             var groups = (JArray)JObject.Parse(File.ReadAllText(dataFile))["groups"];
-            var status = 200;
-            JObject body;
+            var status = 404;
+            var body = Error("Unsupported get request. Object with ID '" + parts[0] + "' does not exist", 100);
             if (parts.Length == 2 && parts[1] == "picture")
             {
                 var member = groups.SelectMany(g => g["members"]).FirstOrDefault(m => (string)m["id"] == parts[0]);
@@ -79,8 +79,6 @@ namespace Facebook
                     Send(context, 200, "image/png", File.ReadAllBytes(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataFile)), (string)member["picture"])));
                     return;
                 }
-                status = 404;
-                body = Error("Unsupported get request. Object with ID '" + parts[0] + "' does not exist", 100);
             }
             else if (request.QueryString["access_token"] != token)
             {
@@ -90,13 +88,9 @@ namespace Facebook
             else
             {
                 var group = groups.FirstOrDefault(g => (string)g["id"] == parts[0]);
-                if (parts.Length != 2 || parts[1] != "members" || group == null)
+                if (parts.Length == 2 && parts[1] == "members" && group != null)
                 {
-                    status = 404;
-                    body = Error("Unsupported get request. Object with ID '" + parts[0] + "' does not exist", 100);
-                }
-                else
-                {
+                    status = 200;
                     body = Members(request, (JArray)group["members"]);
                 }
             }

@@ -53,10 +53,9 @@ namespace Sunny.UI
 
         protected override void OnTextChanged(System.EventArgs e)
         {
-            var digits = new string(Text.Where(char.IsDigit).ToArray());
-            if (Type == UIEditType.Integer && digits != Text)
+            if (Type == UIEditType.Integer && !Text.All(char.IsDigit))
             {
-                Text = digits;
+                Text = new string(Text.Where(char.IsDigit).ToArray());
                 SelectionStart = Text.Length;
                 return;
             }
