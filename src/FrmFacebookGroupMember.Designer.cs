@@ -8,7 +8,7 @@ namespace Obsalin
         {
             components = new global::System.ComponentModel.Container();
             MainContainer = new global::Sunny.UI.UISplitContainer();
-            Tab1 = new global::Sunny.UI.UITabControl();
+            TabMain = new global::Sunny.UI.UITabControl();
             TabProcess = new global::System.Windows.Forms.TabPage();
             uiPanel1 = new global::Sunny.UI.UIPanel();
             BtnRefreshList = new global::Sunny.UI.UISymbolButton();
@@ -37,7 +37,7 @@ namespace Obsalin
             ((global::System.ComponentModel.ISupportInitialize)MainContainer).BeginInit();
             MainContainer.Panel2.SuspendLayout();
             MainContainer.SuspendLayout();
-            Tab1.SuspendLayout();
+            TabMain.SuspendLayout();
             TabProcess.SuspendLayout();
             uiPanel1.SuspendLayout();
             MnActions.SuspendLayout();
@@ -52,7 +52,7 @@ namespace Obsalin
             MainContainer.MinimumSize = new global::System.Drawing.Size(20, 20);
             MainContainer.Name = "\u0001";
             MainContainer.Orientation = global::System.Windows.Forms.Orientation.Horizontal;
-            MainContainer.Panel2.Controls.Add(Tab1);
+            MainContainer.Panel2.Controls.Add(TabMain);
             MainContainer.Size = new global::System.Drawing.Size(960, 615);
             MainContainer.SplitterDistance = 426;
             MainContainer.SplitterWidth = 11;
@@ -61,26 +61,26 @@ namespace Obsalin
             MainContainer.TagString = "";
             MainContainer.ZoomScaleRect = new global::System.Drawing.Rectangle(0, 0, 0, 0);
 
-            Tab1.Alignment = global::System.Windows.Forms.TabAlignment.Bottom;
-            Tab1.Controls.Add(TabProcess);
-            Tab1.Controls.Add(TabResult);
-            Tab1.Controls.Add(TabLogs);
-            Tab1.Dock = global::System.Windows.Forms.DockStyle.Fill;
-            Tab1.DrawMode = global::System.Windows.Forms.TabDrawMode.OwnerDrawFixed;
-            Tab1.FillColor = global::System.Drawing.Color.FromArgb(238, 251, 250);
-            Tab1.Font = new global::System.Drawing.Font("Microsoft Sans Serif", 10.5F);
-            Tab1.ItemSize = new global::System.Drawing.Size(150, 40);
-            Tab1.Location = new global::System.Drawing.Point(0, 0);
-            Tab1.MainPage = "";
-            Tab1.Name = "Tab1";
-            Tab1.SelectedIndex = 0;
-            Tab1.Size = new global::System.Drawing.Size(960, 178);
-            Tab1.SizeMode = global::System.Windows.Forms.TabSizeMode.Fixed;
-            Tab1.Style = global::Sunny.UI.UIStyle.Colorful;
-            Tab1.TabIndex = 0;
-            Tab1.TabSelectedForeColor = global::System.Drawing.Color.FromArgb(0, 190, 172);
-            Tab1.TabSelectedHighColor = global::System.Drawing.Color.FromArgb(0, 190, 172);
-            Tab1.ZoomScaleRect = new global::System.Drawing.Rectangle(0, 0, 0, 0);
+            TabMain.Alignment = global::System.Windows.Forms.TabAlignment.Bottom;
+            TabMain.Controls.Add(TabProcess);
+            TabMain.Controls.Add(TabResult);
+            TabMain.Controls.Add(TabLogs);
+            TabMain.Dock = global::System.Windows.Forms.DockStyle.Fill;
+            TabMain.DrawMode = global::System.Windows.Forms.TabDrawMode.OwnerDrawFixed;
+            TabMain.FillColor = global::System.Drawing.Color.FromArgb(238, 251, 250);
+            TabMain.Font = new global::System.Drawing.Font("Microsoft Sans Serif", 10.5F);
+            TabMain.ItemSize = new global::System.Drawing.Size(150, 40);
+            TabMain.Location = new global::System.Drawing.Point(0, 0);
+            TabMain.MainPage = "";
+            TabMain.Name = "TabMain";
+            TabMain.SelectedIndex = 0;
+            TabMain.Size = new global::System.Drawing.Size(960, 178);
+            TabMain.SizeMode = global::System.Windows.Forms.TabSizeMode.Fixed;
+            TabMain.Style = global::Sunny.UI.UIStyle.Colorful;
+            TabMain.TabIndex = 0;
+            TabMain.TabSelectedForeColor = global::System.Drawing.Color.FromArgb(0, 190, 172);
+            TabMain.TabSelectedHighColor = global::System.Drawing.Color.FromArgb(0, 190, 172);
+            TabMain.ZoomScaleRect = new global::System.Drawing.Rectangle(0, 0, 0, 0);
 
             TabProcess.BackColor = global::System.Drawing.Color.FromArgb(238, 251, 250);
             TabProcess.Controls.Add(uiPanel1);
@@ -485,7 +485,7 @@ namespace Obsalin
             MainContainer.Panel2.ResumeLayout(false);
             ((global::System.ComponentModel.ISupportInitialize)MainContainer).EndInit();
             MainContainer.ResumeLayout(false);
-            Tab1.ResumeLayout(false);
+            TabMain.ResumeLayout(false);
             TabProcess.ResumeLayout(false);
             uiPanel1.ResumeLayout(false);
             MnActions.ResumeLayout(false);

@@ -18,7 +18,7 @@ namespace Obsalin
 
         private System.ComponentModel.IContainer components = null;
         internal UISplitContainer MainContainer;
-        internal UITabControl Tab1;
+        internal UITabControl TabMain;
         internal TabPage TabProcess;
         internal UIPanel uiPanel1;
         internal UISymbolButton BtnRefreshList;

@@ -74,7 +74,7 @@ namespace Obsalin.Tests
         public void StartOpensThePageWithItsControls()
         {
             Assert.True(page.BtnProses.Enabled && page.BtnAddList.Enabled && page.BtnRefreshList.Enabled && page.BtnActions.Enabled);
-            Assert.Equal(3, page.Tab1.TabCount);
+            Assert.Equal(3, page.TabMain.TabCount);
             Assert.Equal(10, page.Session.TargetLimit);
             page.Close();
             Assert.True(page.IsDisposed);
