@@ -20,7 +20,7 @@ namespace Obsalin
         internal UISplitContainer MainContainer;
         internal UITabControl TabMain;
         internal TabPage TabProcess;
-        internal UIPanel uiPanel1;
+        internal UIPanel PanelProcess;
         internal UISymbolButton BtnRefreshList;
         internal UISymbolButton BtnAddList;
         internal UILabel LblSaveToList;
